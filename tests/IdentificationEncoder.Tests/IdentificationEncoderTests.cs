@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Text;
 
@@ -91,6 +93,46 @@ namespace IdentificationEncoder.Tests
             Assert.False(encoder.CanWriteData(content, new byte[57 + 17]));
             Assert.True(encoder.CanWriteData(content, new byte[57 + 17 + 1]));
             Assert.True(encoder.CanWriteData(content, Data));
+        }
+
+        static int RunReader(out string output, params string[] args)
+        {
+            TextWriter console = Console.Out;
+            StringWriter writer = new StringWriter();
+            try
+            {
+                Console.SetOut(writer);
+                int exitCode = IdentificationReader.Program.Main(args);
+                output = writer.ToString();
+                return exitCode;
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+        }
+
+        [Fact]
+        public void Reader_PrintsEachElementOrRefusesTheFile()
+        {
+            string file = Path.GetTempFileName();
+            try
+            {
+                string output;
+                File.WriteAllBytes(file, Data);
+                Assert.Equal(0, RunReader(out output, file, Expected.Length.ToString()));
+                Assert.Equal(string.Concat(Expected.Select((value, i) => i + ": " + value + Environment.NewLine)), output);
+
+                File.WriteAllBytes(file, new byte[20]);
+                Assert.NotEqual(0, RunReader(out output, file, "4"));
+                Assert.Equal("", output);
+
+                Assert.NotEqual(0, RunReader(out output, file));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
         }
     }
 }
