@@ -4,11 +4,11 @@ namespace IdentificationEncoder
 {
     class Cards : UMASObject
     {
-        public const byte ID = 0x02;
+        public new const byte ID = 0x02;
 
         internal class OneCard : IEnumerable<string>
         {
-            public string CartType { get { return CnCT.ToString(); } }
+            public string CardType { get { return CnCT.ToString(); } }
 
             public string SoftwareChecksum { get { return CnSC.ToString(); } }
 
@@ -78,7 +78,7 @@ namespace IdentificationEncoder
 
             public IEnumerator<string> GetEnumerator()
             {
-                yield return CartType;
+                yield return CardType;
                 yield return HardwareVersion;
                 yield return SerialNumber;
                 yield return ProductSerialNumber;
