@@ -108,14 +108,14 @@ namespace IdentificationEncoder
             if (inputdata.Length > (index + COMPATIBILITY_OBJSZ))
             {
                 this.objId = inputdata[index];
-                this.objSz = GetUInt16(inputdata, index + 1);
-                KEY = GetUInt16(inputdata, index + 3);
-                COD = GetUInt16(inputdata, index + 5);
-                COD2 = GetUInt16(inputdata, index + 7);
-                NCV = GetUInt16(inputdata, index + 9);
-                VCAL = GetUInt16(inputdata, index + 11);
-                VGP = GetUInt16(inputdata, index + 13);
-                VFD = GetUInt16(inputdata, index + 15);
+                this.objSz = GetUInt16(inputdata, index + COMPATIBILITY_OBJSZ_OFFSET);
+                KEY = GetUInt16(inputdata, index + COMPATIBILITY_KEY_OFFSET);
+                COD = GetUInt16(inputdata, index + COMPATIBILITY_COD_OFFSET);
+                COD2 = GetUInt16(inputdata, index + COMPATIBILITY_COD2_OFFSET);
+                NCV = GetUInt16(inputdata, index + COMPATIBILITY_NCV_OFFSET);
+                VCAL = GetUInt16(inputdata, index + COMPATIBILITY_VCAL_OFFSET);
+                VGP = GetUInt16(inputdata, index + COMPATIBILITY_VGP_OFFSET);
+                VFD = GetUInt16(inputdata, index + COMPATIBILITY_VFD_OFFSET);
 
                 result = true;
             }

@@ -41,16 +41,16 @@ namespace IdentificationEncoder
         {
             bool result;
 
-            if ((inputdata.Length > ((index + 1) + 2)) && (inputdata.Length > (index + GetUInt16(inputdata, index + 1))) && (inputdata.Length > (index + 2)))
+            if ((inputdata.Length > ((index + ENCODERBOARDS_OBJID_SIZE) + ENCODERBOARDS_OBJSZ_SIZE)) && (inputdata.Length > (index + GetUInt16(inputdata, index + ENCODERBOARDS_OBJSZ_OFFSET))) && (inputdata.Length > (index + ENCODERBOARDS_ONEBOARD_SIZE)))
             {
                 this.objId = inputdata[index];
-                this.objSz = GetUInt16(inputdata, index + 1);
+                this.objSz = GetUInt16(inputdata, index + ENCODERBOARDS_OBJSZ_OFFSET);
 
                 int nb = RetrieveNumberOfOptionBoards(this.objSz);
                 this.EHBT = new UInt16[nb];
                 for (int i = 0; i < nb; ++i)
                 {
-                    this.EHBT[i] = GetUInt16(inputdata, index + 3 + 2 * i);
+                    this.EHBT[i] = GetUInt16(inputdata, index + ENCODERBOARDS_EHBT_OFFSET + ENCODERBOARDS_EHBT_SIZE * i);
                 }
                 result = true;
             }

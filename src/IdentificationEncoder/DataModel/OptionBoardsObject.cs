@@ -35,7 +35,7 @@ namespace IdentificationEncoder
 
         public override UInt16 GetFullSize()
         {
-            return (UInt16)(this.getNumber() * 64 + OPTIONBOARDS_OBJID_SIZE + OPTIONBOARDS_OBJSZ_SIZE + OPTIONBOARDS_AMOA_SIZE + OPTIONBOARDS_AMOC_SIZE);
+            return (UInt16)(this.getNumber() * OPTIONBOARDS_ONEBOARD_SIZE + OPTIONBOARDS_OBJID_SIZE + OPTIONBOARDS_OBJSZ_SIZE + OPTIONBOARDS_AMOA_SIZE + OPTIONBOARDS_AMOC_SIZE);
         }
         private static int RetrieveNumberOfOptionBoards(int CardObjSize)
         {
@@ -45,12 +45,12 @@ namespace IdentificationEncoder
         public override Boolean FillClass(Byte[] inputdata, int index)
         {
             bool result = true;
-            if ((inputdata.Length > ((index + OPTIONBOARDS_OBJID_SIZE) + OPTIONBOARDS_OBJSZ_SIZE)) && (inputdata.Length > (index + GetUInt16(inputdata, index + OPTIONBOARDS_OBJID_SIZE))) && (inputdata.Length > (index + OPTIONBOARDS_ONEBOARD_SIZE)))
+            if ((inputdata.Length > ((index + OPTIONBOARDS_OBJID_SIZE) + OPTIONBOARDS_OBJSZ_SIZE)) && (inputdata.Length > (index + GetUInt16(inputdata, index + OPTIONBOARDS_OBJSZ_OFFSET))) && (inputdata.Length > (index + OPTIONBOARDS_ONEBOARD_SIZE)))
             {
                 this.objId = inputdata[index];
-                this.objSz = GetUInt16(inputdata, index + 1);
-                AMOA = GetUInt16(inputdata, index + 3);
-                AMOC = GetUInt16(inputdata, index + 5);
+                this.objSz = GetUInt16(inputdata, index + OPTIONBOARDS_OBJSZ_OFFSET);
+                AMOA = GetUInt16(inputdata, index + OPTIONBOARDS_AMOA_OFFSET);
+                AMOC = GetUInt16(inputdata, index + OPTIONBOARDS_AMOC_OFFSET);
 
                 int nb = RetrieveNumberOfOptionBoards(this.objSz);
                 optionBoardTable = new OptionBoard[nb];

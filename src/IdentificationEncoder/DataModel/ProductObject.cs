@@ -105,13 +105,13 @@ namespace IdentificationEncoder
             if (inputdata.Length > (index + PRODUCT_OBJSZ))
             {
                 this.objId = inputdata[index];
-                this.objSz = GetUInt16(inputdata, index + 1);
-                SPN = GetUInt16(inputdata, index + 3);
-                VDP = GetUInt16(inputdata, index + 5);
-                VSPE = GetUInt16(inputdata, index + 7);
+                this.objSz = GetUInt16(inputdata, index + PRODUCT_OBJSZ_OFFSET);
+                SPN = GetUInt16(inputdata, index + PRODUCT_SPN_OFFSET);
+                VDP = GetUInt16(inputdata, index + PRODUCT_VDP_OFFSET);
+                VSPE = GetUInt16(inputdata, index + PRODUCT_VSPE_OFFSET);
                 for (int i = 0; i < 4 && i < SFE.Length; ++i)
                 {
-                    SFE[i] = GetUInt16(inputdata, index + 9 + (i * 2));
+                    SFE[i] = GetUInt16(inputdata, index + PRODUCT_SFE_OFFSET + (i * 2));
                 }
                 Array.Copy(inputdata, index + PRODUCT_PCN_OFFSET, PCN, 0, PRODUCT_PCN_SIZE);
                 for (int i = 0; i < 4 && i < C1P.Length; ++i)
