@@ -31,9 +31,9 @@ namespace IdentificationEncoder
         {
             return (UInt16)((this.getNumber() * ENCODERBOARDS_ONEBOARD_SIZE) + ENCODERBOARDS_OBJID_SIZE + ENCODERBOARDS_OBJSZ_SIZE);
         }
-        private static int RetrieveNumberOfOptionBoards(int CardObjSize)
+        private static int RetrieveNumberOfEncoderBoards(int BoardsObjSize)
         {
-            return CardObjSize / ENCODERBOARDS_ONEBOARD_SIZE;
+            return BoardsObjSize / ENCODERBOARDS_ONEBOARD_SIZE;
         }
 
 
@@ -46,7 +46,7 @@ namespace IdentificationEncoder
                 this.objId = inputdata[index];
                 this.objSz = GetUInt16(inputdata, index + ENCODERBOARDS_OBJSZ_OFFSET);
 
-                int nb = RetrieveNumberOfOptionBoards(this.objSz);
+                int nb = RetrieveNumberOfEncoderBoards(this.objSz);
                 this.EHBT = new UInt16[nb];
                 for (int i = 0; i < nb; ++i)
                 {
@@ -65,11 +65,9 @@ namespace IdentificationEncoder
         {
             if (this.EHBT != null)
             {
-                UInt16 spn;
-                foreach (var EHBT in this.EHBT)
+                foreach (UInt16 encoderBoard in this.EHBT)
                 {
-                    spn = EHBT;
-                    yield return spn.ToString();
+                    yield return encoderBoard.ToString();
                 }
             }
         }

@@ -37,9 +37,9 @@ namespace IdentificationEncoder
         {
             return (UInt16)(this.getNumber() * OPTIONBOARDS_ONEBOARD_SIZE + OPTIONBOARDS_OBJID_SIZE + OPTIONBOARDS_OBJSZ_SIZE + OPTIONBOARDS_AMOA_SIZE + OPTIONBOARDS_AMOC_SIZE);
         }
-        private static int RetrieveNumberOfOptionBoards(int CardObjSize)
+        private static int RetrieveNumberOfOptionBoards(int BoardsObjSize)
         {
-            int dataSize = CardObjSize - OPTIONBOARDS_AMOA_SIZE - OPTIONBOARDS_AMOC_SIZE;
+            int dataSize = BoardsObjSize - OPTIONBOARDS_AMOA_SIZE - OPTIONBOARDS_AMOC_SIZE;
             return dataSize / OPTIONBOARDS_ONEBOARD_SIZE;
         }
         public override Boolean FillClass(Byte[] inputdata, int index)
@@ -71,9 +71,9 @@ namespace IdentificationEncoder
         {
             foreach (var optionBoard in this.optionBoardTable)
             {
-                foreach (var fieldB in optionBoard)
+                foreach (var field in optionBoard)
                 {
-                    yield return fieldB;
+                    yield return field;
                 }
             }
         }
